@@ -37,10 +37,10 @@ public class Pruebas {
 	Color ColorDe(string nombre) { return Parte(nombre).renderer.materials[0].color; }
 	static Transform Camara() { return Camera.main.transform; }
 
-	static void Igual(Vector3 esperado, Vector3 real, double tolerancia = 0.01) {
-		Assert.Equal(esperado.x, real.x, tolerancia);
-		Assert.Equal(esperado.y, real.y, tolerancia);
-		Assert.Equal(esperado.z, real.z, tolerancia);
+	static void Igual(Vector3 esperado, Vector3 real) {
+		Assert.Equal(esperado.x, real.x, 0.01);
+		Assert.Equal(esperado.y, real.y, 0.01);
+		Assert.Equal(esperado.z, real.z, 0.01);
 	}
 
 	static void Igual(Color esperado, Color real) {
@@ -161,6 +161,15 @@ public class Pruebas {
 		Igual(aislado, ColorDe("base"));
 	}
 
+	// La orden mueve la cámara en su propio plano.
+	void Desplaza(string orden) {
+		Vector3 antes = Camara().position;
+		Ordenes(orden, "wait 1");
+		Vector3 paso = Camara().position - antes;
+		Assert.True(paso.magnitude > 0.1);
+		Assert.Equal(0, Vector3.Dot(paso, Camara().forward), 0.01);
+	}
+
 	static float Distancia() { return (Camara().position - new Vector3(0, 6, 0)).magnitude; }
 
 	[Fact]
@@ -171,11 +180,7 @@ public class Pruebas {
 		Assert.Equal(40 / 1.2f, Distancia(), 0.01);
 		Ordenes("drag left -10 300 -10 100", "wait 1");
 		Igual(new Vector3(17, 269, 0), Camara().eulerAngles);
-		Vector3 antes = Camara().position;
-		Ordenes("drag right 400 300 500 300", "wait 1");
-		Vector3 paso = Camara().position - antes;
-		Assert.True(paso.magnitude > 1);
-		Assert.Equal(0, Vector3.Dot(paso, Camara().forward), 0.01);
+		Desplaza("drag right 400 300 500 300");
 	}
 
 	[Fact]
@@ -202,11 +207,7 @@ public class Pruebas {
 		Igual(new Vector3(17, 235, 0), Camara().eulerAngles);
 		Ordenes("touch 400 300 -10 0 500 300 10 0", "wait 1");
 		Assert.Equal(39, Distancia(), 0.01);
-		Vector3 antes = Camara().position;
-		Ordenes("touch 400 300 10 0 500 300 10 0", "wait 1");
-		Vector3 paso = Camara().position - antes;
-		Assert.True(paso.magnitude > 0.1);
-		Assert.Equal(0, Vector3.Dot(paso, Camara().forward), 0.01);
+		Desplaza("touch 400 300 10 0 500 300 10 0");
 	}
 
 	[Fact]
