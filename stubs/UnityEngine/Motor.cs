@@ -48,7 +48,7 @@ namespace UnityEngine {
 			foreach (MonoBehaviour b in comportamientos.ToArray()) {
 				if (b.enabled && iniciados.Contains(b)) {
 					// Cada OnGUI empieza con el color de la GUI en blanco.
-					GUI.color = Color.white;
+					if (metodo == "OnGUI") GUI.color = Color.white;
 					Llamar(b, metodo);
 				}
 			}
