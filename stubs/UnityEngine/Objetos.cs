@@ -197,11 +197,12 @@ namespace UnityEngine {
 				float cerca = float.NegativeInfinity, lejos = float.PositiveInfinity;
 				for (int i = 0; i < 3; i++) {
 					float min = b.center[i] - b.size[i] / 2, max = b.center[i] + b.size[i] / 2;
-					float t1 = (min - ray.origin[i]) / ray.direction[i], t2 = (max - ray.origin[i]) / ray.direction[i];
+					// Paralelo a este par de caras: o pasa entre ellas o no toca la caja.
 					if (ray.direction[i] == 0) {
-						t1 = ray.origin[i] >= min && ray.origin[i] <= max ? float.NegativeInfinity : float.PositiveInfinity;
-						t2 = -t1;
+						if (ray.origin[i] < min || ray.origin[i] > max) lejos = -1;
+						continue;
 					}
+					float t1 = (min - ray.origin[i]) / ray.direction[i], t2 = (max - ray.origin[i]) / ray.direction[i];
 					cerca = Math.Max(cerca, Math.Min(t1, t2));
 					lejos = Math.Min(lejos, Math.Max(t1, t2));
 				}
