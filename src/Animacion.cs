@@ -311,13 +311,8 @@ public class Animacion : MonoBehaviour {
 		// Dragging the slider jumps straight to a whole step, with no animation.
 		float val = GUI.HorizontalSlider(rect, estadoActual, 0, nEstados - 1);
 		if (val != estadoActual) {
-			// Dragging down sets avanzando, so the step landed on keeps the next step visible and
-			// isolated as in forward mode.
-			if (val < estadoActual) {
-				avanzando = true;
-			} else {
-				avanzando = false;
-			}
+			// Either way the step landed on is shown at rest: its own parts and its own isolation.
+			avanzando = false;
 			estadoActual = (int)val;
 			ActualizaVisibilidades();
 		}

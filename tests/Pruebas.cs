@@ -106,6 +106,10 @@ public class Pruebas {
 		Igual(new Vector3(3, 1.5f, 10), Posicion("motor"));
 		Ordenes("drag left 300 584 500 584", "wait 1");
 		Igual(new Vector3(17, 229, 0), Camara().eulerAngles);
+		// Hacia atrás, de 7,9 a 3,9: el paso 4 no queda a la vista en su salida.
+		Ordenes("drag left 250 584 192 584");
+		Assert.Equal("3", Barra());
+		Assert.False(Visible("motor"));
 	}
 
 	[Fact]
