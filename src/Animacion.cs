@@ -368,7 +368,7 @@ public class Animacion : MonoBehaviour {
 			// Mostrar la posterior
 			float x = Screen.width-w-10, y = 10;
 			// Ceil shows the step being entered; when idle it equals the current step.
-			foreach (KeyValuePair<Texture2D, int> par in texturas[(int)Mathf.Ceil(estadoActual)]) {
+			foreach (KeyValuePair<Texture2D, int> par in texturas[posterior]) {
 				GUI.color = Color.white;
 				GUI.DrawTexture(new Rect(x,y,w,w), par.Key);
 				if (par.Value > 1) {
